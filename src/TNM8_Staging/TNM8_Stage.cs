@@ -21,9 +21,7 @@ namespace TNM8_Staging
             libVersion = "0.0.0.0";
             baseVersion = "0.0.0.0";
 
-            IntPtr ptr = TNM8_Interop.TNM_GetVersion();
-
-            baseVersion = Marshal.PtrToStringAnsi(ptr);
+            baseVersion = Marshal.PtrToStringAnsi(TNM8_Interop.TNM_GetVersion());
             libVersion = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location).FileVersion;
         }
 
@@ -215,16 +213,14 @@ namespace TNM8_Staging
                 int nSsdis = TNM8_Interop.TNM_GetNumSSDIs(algorithm, i, ref ec);
                 for (int j = 0; j < nSsdis; j++)
                 {
-                    int item = TNM8_Interop.TNM_GetSSDI(algorithm, i, j, ref ec);
-                    schema.SSDIs.Add((DataItem)item);
+                    schema.SSDIs.Add((DataItem)TNM8_Interop.TNM_GetSSDI(algorithm, i, j, ref ec));
                 }
 
                 //get the required items for staging
                 int nRequired = TNM8_Interop.TNM_GetNumRequiredDataItemsForTNMStaging(algorithm, i, ref ec);
                 for (int j = 0; j < nRequired; j++)
                 {
-                    int item = TNM8_Interop.TNM_GetRequiredDataItemForTNMStaging(algorithm, i, j, ref ec);
-                    schema.RequiredDataItemsForStaging.Add((DataItem)item);
+                    schema.RequiredDataItemsForStaging.Add((DataItem)TNM8_Interop.TNM_GetRequiredDataItemForTNMStaging(algorithm, i, j, ref ec));
                 }
 
                 //get the data tables
@@ -246,22 +242,16 @@ namespace TNM8_Staging
                     ptr = TNM8_Interop.TNM_GetTableTitle(algorithm, i, j, ref ec);
                     table.Title = Marshal.PtrToStringAnsi(ptr);
 
-                    int di = TNM8_Interop.TNM_GetTableDataItem(algorithm, i, j, ref ec);
-                    table.dataItem = (DataItem)di;
+                    table.dataItem = (DataItem)TNM8_Interop.TNM_GetTableDataItem(algorithm, i, j, ref ec);
 
-                    int pc = TNM8_Interop.TNM_GetTablePrimaryColumn(algorithm, i, j, ref ec);
-                    table.PrimaryColumn = pc;
+                    table.PrimaryColumn = TNM8_Interop.TNM_GetTablePrimaryColumn(algorithm, i, j, ref ec);
 
                     ptr = TNM8_Interop.TNM_GetTableDefaultValue(algorithm, i, j, ref ec);
                     table.DefaultValue = Marshal.PtrToStringAnsi(ptr);
 
-                    int ssdi = TNM8_Interop.TNM_TableIsSSDI(algorithm, i, j, ref ec);
-                    table.isSSDI = ssdi;
+                    table.isSSDI = TNM8_Interop.TNM_TableIsSSDI(algorithm, i, j, ref ec);
 
-                    int ranges = TNM8_Interop.TNM_TableHasRanges(algorithm, i, j, ref ec);
-                    table.hasRanges = ranges;
-
-                    pc = TNM8_Interop.TNM_GetTablePrimaryColumn(algorithm, i, j, ref ec);
+                    table.hasRanges = TNM8_Interop.TNM_TableHasRanges(algorithm, i, j, ref ec);
 
                     //get the notes
                     int nNotes = TNM8_Interop.TNM_NumTableNotes(algorithm, i, j, ref ec);
@@ -280,12 +270,9 @@ namespace TNM8_Staging
                         SchemaTableColumn col = new SchemaTableColumn();
                         ptr = TNM8_Interop.TNM_GetTableColumnTitle(algorithm, i, j, k, ref ec);
                         col.Title = Marshal.PtrToStringAnsi(ptr);
-                        var isdesc = TNM8_Interop.TNM_IsTableColumnDescription(algorithm, i, j, k, ref ec);
-                        col.IsDescription = isdesc;
+                        col.IsDescription = TNM8_Interop.TNM_IsTableColumnDescription(algorithm, i, j, k, ref ec);
 
-                        int ditem = TNM8_Interop.TNM_GetTableColumnDataItem(algorithm, i, j, k, ref ec);
-                        DataItem item = (DataItem)ditem;
-                        col.Item = item;
+                        col.Item = (DataItem)TNM8_Interop.TNM_GetTableColumnDataItem(algorithm, i, j, k, ref ec);
 
                         table.Columns.Add(col);
                     }
@@ -297,8 +284,7 @@ namespace TNM8_Staging
                         for (int l = 0; l < nCols; l++)
                         {
                             ptr = TNM8_Interop.TNM_GetTableCode(algorithm, i, j, k, l, ref ec);
-                            string code = Marshal.PtrToStringAnsi(ptr);
-                            rowList.Add(code);
+                            rowList.Add(Marshal.PtrToStringAnsi(ptr));
                         }
 
                         table.Data.Add(rowList);
